@@ -78,7 +78,6 @@ public class Manager : MonoBehaviour
         // CreateTheLevel reads globals.isNewLevel here, before LateStart clears it, so the
         // random-versus-repeat choice sees the value left by the previous scene.
         CreateTheLevel();
-        UpdatePercentage();
         // Reset after CreateTheLevel, so circle indexing always starts from the first circle of a
         // fresh level.
         numberOfCircleInLevel = 0;
@@ -208,7 +207,6 @@ public class Manager : MonoBehaviour
 
             FindTheCircle();
 
-            UpdatePercentage();
             currentLevel.GetComponent<Level>().MoveTheLevel(numberOfCircleInLevel);
             // Waits for the level to move before releasing the first slice of the new circle.
             yield return new WaitForSeconds(1.5f);
@@ -248,6 +246,7 @@ public class Manager : MonoBehaviour
 
             currentNumberOfSlices = currentCircle.GetComponent<Circle>().numberOfInitialSlices;
             totalNumberOfSicesOnCircle = currentCircle.GetComponent<Circle>().totalSlicesOnCircle;
+            UpdatePercentage();
 
         }
     }
