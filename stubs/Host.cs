@@ -34,10 +34,7 @@ namespace UnityEngine
         /// <summary>Starts a fresh world whose scene 0 the builder makes; SceneManager.LoadScene(0) loads it.</summary>
         public static void Register(Action buildScene0)
         {
-            foreach (GameObject o in objects.Where(o => o.transform.parent == null).ToArray())
-            {
-                Remove(o);
-            }
+            RemoveRoots(o => true);
             routines.Clear();
             touching.Clear();
             Host.buildScene0 = buildScene0;
@@ -87,10 +84,7 @@ namespace UnityEngine
             if (loadPending)
             {
                 loadPending = false;
-                foreach (GameObject o in objects.Where(o => o.transform.parent == null && !o.kept).ToArray())
-                {
-                    Remove(o);
-                }
+                RemoveRoots(o => !o.kept);
                 buildScene0();
             }
         }
@@ -198,6 +192,14 @@ namespace UnityEngine
             }
         }
 
+        static void RemoveRoots(Func<GameObject, bool> which)
+        {
+            foreach (GameObject o in objects.Where(o => o.transform.parent == null && which(o)).ToArray())
+            {
+                Remove(o);
+            }
+        }
+
         /// <summary>The object and its children leave the scene at once.</summary>
         internal static void Remove(GameObject o)
         {
@@ -223,9 +225,9 @@ namespace UnityEngine
         {
             Dictionary<Object, Object> clones = new Dictionary<Object, Object>();
             GameObject copy = Clone(original, parent, clones);
-            foreach ((Object from, Object to) in clones)
+            foreach ((Object from, Object to) in clones.Where(c => c.Key is Component))
             {
-                foreach (FieldInfo field in from is Component ? from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance) : new FieldInfo[0])
+                foreach (FieldInfo field in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
                     field.SetValue(to, Serialize(field.GetValue(from), field.FieldType, clones));
                 }
