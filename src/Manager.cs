@@ -16,7 +16,7 @@ public class Manager : MonoBehaviour
     public bool gameIsGameOver;
 
     public float currentNumberOfSlices = 3;
-    public float totalNumberOfSicesOnCircle = 10;
+    public float totalNumberOfSlicesOnCircle = 10;
 
     public Text percentageText;
     GameObject currentCircle;
@@ -151,7 +151,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     void CheckIfAllSlices()
     {
-        if (currentNumberOfSlices == totalNumberOfSicesOnCircle && gameHasEnded == false)
+        if (currentNumberOfSlices == totalNumberOfSlicesOnCircle && gameHasEnded == false)
         {
             gameHasEnded = true;
             CircleComplete();
@@ -161,7 +161,7 @@ public class Manager : MonoBehaviour
     void UpdatePercentage()
     {
         // With 3 of 10 slices this shows "30%"; ToString("0") rounds to a whole percent.
-        percentageText.text = ((currentNumberOfSlices / totalNumberOfSicesOnCircle) * 100).ToString("0") + "%";
+        percentageText.text = ((currentNumberOfSlices / totalNumberOfSlicesOnCircle) * 100).ToString("0") + "%";
         percentageText.gameObject.GetComponent<Animation>().Play();
     }
 
@@ -245,7 +245,7 @@ public class Manager : MonoBehaviour
             }
 
             currentNumberOfSlices = currentCircle.GetComponent<Circle>().numberOfInitialSlices;
-            totalNumberOfSicesOnCircle = currentCircle.GetComponent<Circle>().totalSlicesOnCircle;
+            totalNumberOfSlicesOnCircle = currentCircle.GetComponent<Circle>().totalSlicesOnCircle;
             UpdatePercentage();
 
         }

@@ -80,6 +80,6 @@ public class Play
         {
             Throw(fit: true);
         }
-        while (Manager.currentNumberOfSlices < Manager.totalNumberOfSicesOnCircle);
+        while (Manager.currentNumberOfSlices < Manager.totalNumberOfSlicesOnCircle);
     }
 }
