@@ -63,21 +63,21 @@ public class Circle : MonoBehaviour
     {
         if (!manager.gameHasEnded)
         {
-            int positionX = 0;
+            int position = 0;
 
 
             if (isAlreadyPlaced)
             {
                 // A placed slice takes the angle that AddInitialSlices appended just before this
                 // call, so the list cannot be empty here.
-                positionX = initialPositionOfSlices[initialPositionOfSlices.Count - 1]; //choose the last position in the list
+                position = initialPositionOfSlices[initialPositionOfSlices.Count - 1]; //choose the last position in the list
             }
             else
             {
-                positionX = Random.Range(0, 360);
+                position = Random.Range(0, 360);
             }
 
-            GameObject slice = Instantiate(slicePrefab, Vector3.zero, Quaternion.Euler(0, 0, positionX), transform);
+            GameObject slice = Instantiate(slicePrefab, Vector3.zero, Quaternion.Euler(0, 0, position), transform);
             // Instantiate puts the slice at the world origin. Resetting the local position centers
             // it on this circle, which can sit 20 or 40 units along x.
             slice.transform.localPosition = Vector3.zero;
