@@ -96,7 +96,7 @@ public class Circle : MonoBehaviour
                 // A direction of 0 would give no spin. CallANewSlice rerolls it to -1 or 1 when
                 // the direction is random.
                 slice.GetComponent<SliceMovement>().rotationSpeed = speedOfRotation * directionOfMovement;
-                slice.transform.GetChild(0).transform.localPosition = new Vector3(0, distanceOfRotation, 0);
+                slice.transform.GetChild(0).localPosition = new Vector3(0, distanceOfRotation, 0);
             }
 
             // Unity treats a destroyed object as false, so if the first slice is destroyed, the
@@ -191,8 +191,7 @@ public class Circle : MonoBehaviour
             Color[] pix = tex.GetPixels(0, 0, tex.width, tex.height);
             // GetPixels goes row by row from the bottom left, so for a 128x128 texture, index 8192
             // is the leftmost pixel of row 64.
-            Color neutralColor = pix[pix.Length / 2];
-            neutralColorOfSlice = neutralColor;
+            neutralColorOfSlice = pix[pix.Length / 2];
             Debug.Log((pix.Length / 2).ToString());
             primaryColorOfSlice = pix[pix.Length / 2];
             secondaryColorOfSlice = pix[14000];
@@ -206,7 +205,7 @@ public class Circle : MonoBehaviour
             // Kinematic, with the collider off, so physics no longer moves the slices once they
             // are laid out.
             slicesList[i].transform.GetChild(0).GetComponent<Rigidbody>().isKinematic = true;
-            slicesList[i].transform.GetChild(0).transform.localRotation = Quaternion.Euler(0, 0, 0);
+            slicesList[i].transform.GetChild(0).localRotation = Quaternion.Euler(0, 0, 0);
             slicesList[i].transform.GetChild(0).GetChild(0).GetComponent<MeshCollider>().enabled = false;
             // Slices are spaced by list order, not by where they landed. For example, with 11
             // slots and i = 3: 1080 / 11 = 98 degrees.

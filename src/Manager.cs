@@ -364,7 +364,7 @@ public class Manager : MonoBehaviour
         {
             rankImagesList[x].sprite = defaultRankImage;
             rankImagesList[x].GetComponent<Shadow>().enabled = false;
-            rankImagesList[x].GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.2f);
+            rankImagesList[x].color = new Color(0f, 0f, 0f, 0.2f);
         }
 
         yield return new WaitForSeconds(0.5f);
@@ -376,7 +376,7 @@ public class Manager : MonoBehaviour
             {
                 rankImagesList[x].sprite = rankSpritesList[x];
                 rankImagesList[x].GetComponent<Shadow>().enabled = true;
-                rankImagesList[x].GetComponent<Image>().color = new Color(1, 1, 1, 1);
+                rankImagesList[x].color = new Color(1, 1, 1, 1);
                 rankImagesList[x].GetComponent<Animation>().Play();
 
                 yield return new WaitForSeconds(0.08f);
