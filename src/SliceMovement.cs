@@ -45,7 +45,7 @@ public class SliceMovement : MonoBehaviour
 
         if (hasBeenThrown == true && sliceHasFitted == false && manager.gameHasEnded == false)
         {
-            transform.GetChild(0).localPosition = Vector3.MoveTowards(transform.GetChild(0).localPosition, new Vector3(0, 0, 0), movementSpeed * Time.deltaTime);
+            transform.GetChild(0).localPosition = Vector3.MoveTowards(transform.GetChild(0).localPosition, Vector3.zero, movementSpeed * Time.deltaTime);
 
             // MoveTowards lands exactly on the target, so exact comparison with zero is reliable.
             if (transform.GetChild(0).localPosition == Vector3.zero)
